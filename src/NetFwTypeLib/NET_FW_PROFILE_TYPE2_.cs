@@ -1,0 +1,16 @@
+using System.Runtime.InteropServices;
+
+namespace NetFwTypeLib
+{
+    [TypeIdentifier("58fbcf7c-e7a9-467c-80b3-fc65e8fcca08", "NetFwTypeLib.NET_FW_PROFILE_TYPE2_")]
+    public enum NET_FW_PROFILE_TYPE2_
+    {
+        /// <summary>
+        /// Flags that can be combined; ALL sets every bit below the sign bit.
+        /// </summary>
+        NET_FW_PROFILE2_DOMAIN = 0x1,
+        NET_FW_PROFILE2_PRIVATE = 0x2,
+        NET_FW_PROFILE2_PUBLIC = 0x4,
+        NET_FW_PROFILE2_ALL = 0x7fffffff,
+    }
+}

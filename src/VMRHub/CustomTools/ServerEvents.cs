@@ -1,0 +1,12 @@
+namespace VMRHub.CustomTools
+{
+    class ServerEvents
+    {
+
+        public delegate void ServerStartedDelegate();
+
+        public delegate void ServerStoppedDelegate();
+
+        public delegate void ServerErrorDelegate();
+    }
+}
