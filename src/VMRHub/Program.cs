@@ -3,13 +3,14 @@ using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using VMRHub.CustomTools;
-using static VMRHub.CustomTools.Analytics;
+using static VMRHub.Analytics;
 using AutoUpdaterDotNET;
 using VMRHub.PCControls;
 using VMRHub.Properties;
 using System.Security.Principal;
 using System.Security.AccessControl;
 using System.Collections.Generic;
+using System.Configuration;
 
 namespace VMRHub
 {
@@ -98,10 +99,20 @@ namespace VMRHub
             if (Properties.InternalSettings.Default.lastSettingsVersion != currentVersion)
             {
                 Properties.InternalSettings.Default.Upgrade();
+                // Mono saves "" for a setting that is not yet in the file and that the process never
+                // assigned, so after each Upgrade every setting is assigned its own value.
+                foreach (SettingsProperty property in Properties.InternalSettings.Default.Properties)
+                {
+                    Properties.InternalSettings.Default[property.Name] = Properties.InternalSettings.Default[property.Name];
+                }
                 Properties.InternalSettings.Default.lastSettingsVersion = currentVersion;
                 Properties.InternalSettings.Default.Save();
 
                 Properties.Settings.Default.Upgrade();
+                foreach (SettingsProperty property in Properties.Settings.Default.Properties)
+                {
+                    Properties.Settings.Default[property.Name] = Properties.Settings.Default[property.Name];
+                }
                 Properties.Settings.Default.Save();
 
                 RegistryHelper.FixStartupRegistryEntry();

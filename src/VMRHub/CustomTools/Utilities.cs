@@ -5,6 +5,7 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Net;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Drawing;
@@ -101,18 +102,21 @@ namespace VMRHub.CustomTools
         /// <param name="message"></param>
         public void ShowBallonTip(Icon icon, string title, string message)
         {
-            var balloon = new System.Windows.Forms.NotifyIcon(); //creates a new icon that is used to display the balloon popup.
-            balloon.Icon = icon;
-            balloon.Visible = true;
-            balloon.ShowBalloonTip(5000, title, message, ToolTipIcon.None);
-
-            // Hidden and disposed after 4 seconds, so the 5-second timeout passed to the balloon
-            // is cut short.
-            Task.Delay(4000).ContinueWith(t =>
+            // Under Mono only the thread that made a tray icon can hide it, so the balloon lives on a
+            // thread of its own.
+            new Thread(() =>
             {
+                var balloon = new System.Windows.Forms.NotifyIcon(); //creates a new icon that is used to display the balloon popup.
+                balloon.Icon = icon;
+                balloon.Visible = true;
+                balloon.ShowBalloonTip(5000, title, message, ToolTipIcon.None);
+
+                // Hidden and disposed after 4 seconds, so the 5-second timeout passed to the balloon
+                // is cut short.
+                Thread.Sleep(4000);
                 balloon.Visible = false;
                 balloon.Dispose();
-            });
+            }).Start();
         }
 
         public string GetMacAddress()

@@ -1,0 +1,100 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+using VMRHub.PCControls;
+using Xunit;
+
+namespace VMRHub.Tests
+{
+    [Collection("Servers")]
+    public class SettingsTests
+    {
+        [Fact]
+        public void ExecuteRequestChangesASettingAndAnswersJson()
+        {
+            string answer = new GetSettings().ExecuteRequest(new Uri("http://localhost:5398/requests/settings?key=checkforupdatesatlaunch&value=false"));
+
+            Assert.False(Properties.Settings.Default.checkForUpdatesAtLaunch);
+            JObject json = JObject.Parse(answer);
+            Assert.False((bool)json["preferences"]["checkForUpdatesAtLaunch"]);
+            Assert.Equal("true", (string)json["status"]["isServerRunning"]);
+        }
+
+        [Fact]
+        public void ChangeSettingsAppliesThePreferences()
+        {
+            string answer = new GetSettings().ChangeSettings("{\"preferences\":{\"autoStartWithSystem\":\"false\",\"isAuthenticationEnabled\":\"true\",\"serverAuthenticationPassword\":\"Secret1\"}}");
+            try
+            {
+                Assert.False(Properties.Settings.Default.autoStartWithSystem);
+                Assert.True(Properties.Settings.Default.isAuthenticationEnabled);
+                Assert.Equal("secret1", Properties.Settings.Default.serverAuthenticationPassword);
+                Assert.True((bool)JObject.Parse(answer)["preferences"]["isAuthenticationEnabled"]);
+            }
+            finally
+            {
+                Properties.Settings.Default.isAuthenticationEnabled = false;
+                Properties.Settings.Default.serverAuthenticationPassword = "";
+            }
+        }
+
+        [Fact]
+        public void VlcSettingsReachVlcrcAndTheDiscoveryAnswer()
+        {
+            string configHome = Path.Combine(Path.GetTempPath(), "vmrhub-tests-" + Guid.NewGuid());
+            string vlcrc = Path.Combine(configHome, "vlc", "vlcrc");
+            string oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            string oldPort = Properties.Settings.Default.VLCPort;
+            string oldPassword = Properties.Settings.Default.VLCPassword;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(vlcrc));
+                File.WriteAllLines(vlcrc, new[] { "volume=256", "#http-port=8080" });
+                var settings = new GetSettings();
+
+                settings.ExecuteRequest(new Uri("http://localhost:5398/requests/settings?key=vlcport&value=9090"));
+                Assert.Equal("9090", Properties.Settings.Default.VLCPort);
+                Assert.Equal(new[] { "volume=256", "http-port=9090", "extraintf=http", "http-password=" + Properties.Settings.Default.VLCPassword }, File.ReadAllLines(vlcrc));
+
+                settings.ExecuteRequest(new Uri("http://localhost:5398/requests/settings?key=vlcport&value=abc"));
+                Assert.Equal("9090", Properties.Settings.Default.VLCPort);
+
+                new VLC().SetupVLCWebInterface("pw12", "");
+                Assert.Contains("http-password=pw12", File.ReadAllLines(vlcrc));
+                Assert.Contains("extraintf=http", File.ReadAllLines(vlcrc));
+
+                VMRConnectApp.GetInstance.StopServer();
+                VMRConnectApp.GetInstance.StartServer();
+                ServerFixture.WaitUntilRunning();
+                Assert.Equal("pw12", (string)JObject.Parse(ServerFixture.SendUdp(CustomTools.DeviceDiscoveryServer.app_authentication_key))["vlc_password"]);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
+                Directory.Delete(configHome, true);
+                Properties.Settings.Default.VLCPort = oldPort;
+                Properties.Settings.Default.VLCPassword = oldPassword;
+                VMRConnectApp.GetInstance.StopServer();
+                VMRConnectApp.GetInstance.StartServer();
+                ServerFixture.WaitUntilRunning();
+            }
+        }
+
+        [Fact]
+        public void UpgradeSavesEverySettingAsItIs()
+        {
+            Properties.InternalSettings.Default.lastSettingsVersion = "0.0.0.1";
+            typeof(Program).GetMethod("UpgradeSettingsIfAppUpdated", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+
+            var reloaded = new Properties.Settings();
+            foreach (SettingsProperty property in Properties.Settings.Default.Properties)
+            {
+                Assert.Equal(Properties.Settings.Default[property.Name], reloaded[property.Name]);
+            }
+            Assert.Equal("5916", reloaded.serverUDPPort);
+        }
+    }
+}
