@@ -33,6 +33,7 @@ namespace VMRHub.Tests
                     // Assigned, so that a Save under Mono keeps it.
                     settings[property.Name] = settings[property.Name];
                 }
+                settings.Save();
             }
 
             FirewallHelper.Instance.GrantAuthorization(Assembly.GetEntryAssembly().Location, Application.ProductName);

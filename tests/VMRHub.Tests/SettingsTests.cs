@@ -1,7 +1,9 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using VMRHub.PCControls;
 using Xunit;
@@ -84,17 +86,26 @@ namespace VMRHub.Tests
         }
 
         [Fact]
-        public void UpgradeSavesEverySettingAsItIs()
+        public void UpgradeWritesEverySettingToTheFile()
         {
-            Properties.InternalSettings.Default.lastSettingsVersion = "0.0.0.1";
+            // Mono keeps the file in <local data>/<company>/<executable>_<evidence>/user.config.
+            string executable = Path.GetFileName(Assembly.GetEntryAssembly().Location);
+            string file = Directory.GetDirectories(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData))
+                .SelectMany(company => Directory.GetDirectories(company, executable + "_*"))
+                .Select(folder => Path.Combine(folder, "user.config"))
+                .Single(File.Exists);
+            File.Delete(file);
+            Properties.Settings.Default.Reload();
+            Properties.InternalSettings.Default.Reload();
+
             typeof(Program).GetMethod("UpgradeSettingsIfAppUpdated", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 
-            var reloaded = new Properties.Settings();
+            var saved = XDocument.Load(file).Descendants("setting").ToDictionary(s => (string)s.Attribute("name"), s => s.Element("value").Value.Trim());
+            Assert.Equal("5916", saved["serverUDPPort"]);
             foreach (SettingsProperty property in Properties.Settings.Default.Properties)
             {
-                Assert.Equal(Properties.Settings.Default[property.Name], reloaded[property.Name]);
+                Assert.Equal(Properties.Settings.Default[property.Name].ToString(), saved[property.Name]);
             }
-            Assert.Equal("5916", reloaded.serverUDPPort);
         }
     }
 }
