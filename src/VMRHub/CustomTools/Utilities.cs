@@ -112,8 +112,13 @@ namespace VMRHub.CustomTools
                 balloon.ShowBalloonTip(5000, title, message, ToolTipIcon.None);
 
                 // Hidden and disposed after 4 seconds, so the 5-second timeout passed to the balloon
-                // is cut short.
-                Thread.Sleep(4000);
+                // is cut short. Until then this thread handles the balloon's messages, so it is drawn.
+                var shown = System.Diagnostics.Stopwatch.StartNew();
+                while (shown.ElapsedMilliseconds < 4000)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
                 balloon.Visible = false;
                 balloon.Dispose();
             }).Start();
