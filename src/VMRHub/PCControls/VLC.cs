@@ -32,13 +32,13 @@ namespace VMRHub.PCControls
         /// </summary>
         public void SetupVLCWebInterface(string password, string port)
         {
-            if (password != "" || port != "")
+            if (!string.IsNullOrEmpty(password) || !string.IsNullOrEmpty(port))
             {
-                if (password != "")
+                if (!string.IsNullOrEmpty(password))
                 {
                     Properties.Settings.Default.VLCPassword = password;
                 }
-                if (port != "")
+                if (!string.IsNullOrEmpty(port))
                 {
                     Properties.Settings.Default.VLCPort = port;
                 }
