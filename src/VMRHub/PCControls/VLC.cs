@@ -32,18 +32,15 @@ namespace VMRHub.PCControls
         /// </summary>
         public void SetupVLCWebInterface(string password, string port)
         {
-            if (!string.IsNullOrEmpty(password) || !string.IsNullOrEmpty(port))
+            if (!string.IsNullOrEmpty(password))
             {
-                if (!string.IsNullOrEmpty(password))
-                {
-                    Properties.Settings.Default.VLCPassword = password;
-                }
-                if (!string.IsNullOrEmpty(port))
-                {
-                    Properties.Settings.Default.VLCPort = port;
-                }
-                Properties.Settings.Default.Save();
+                Properties.Settings.Default.VLCPassword = password;
             }
+            if (!string.IsNullOrEmpty(port))
+            {
+                Properties.Settings.Default.VLCPort = port;
+            }
+            Properties.Settings.Default.Save();
 
             // VLC keeps its settings in %APPDATA%\vlc\vlcrc on Windows and ~/.config/vlc/vlcrc elsewhere.
             string vlcFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "vlc");
