@@ -4,6 +4,7 @@ using System;
 using System.Diagnostics;
 using System.Net;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
@@ -21,15 +22,24 @@ namespace AutoUpdaterDotNET
         {
             Version installedVersion = (myAssembly ?? Assembly.GetEntryAssembly()).GetName().Version;
 
+            // The download runs in the background; the answer is shown on the calling (UI) thread,
+            // since Windows Forms on a second thread crash or hang the program under Mono.
+            SynchronizationContext context = SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
+
             Task.Run(() =>
+            {
+                XmlDocument document = new XmlDocument();
+                using (WebClient client = new WebClient())
+                {
+                    document.LoadXml(client.DownloadString(appCast));
+                }
+                return document;
+            }).ContinueWith(download => context.Post(_ =>
             {
                 try
                 {
-                    XmlDocument document = new XmlDocument();
-                    using (WebClient client = new WebClient())
-                    {
-                        document.LoadXml(client.DownloadString(appCast));
-                    }
+                    // GetResult throws the download's own error, not an AggregateException.
+                    XmlDocument document = download.GetAwaiter().GetResult();
 
                     Version latestVersion = new Version(document.SelectSingleNode("//item/version").InnerText.Trim());
                     string url = document.SelectSingleNode("//item/url").InnerText.Trim();
@@ -53,7 +63,7 @@ namespace AutoUpdaterDotNET
                         MessageBox.Show(exception.Message, "Update Check Failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
-            });
+            }, null));
         }
     }
 }
