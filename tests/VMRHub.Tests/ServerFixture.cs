@@ -47,8 +47,6 @@ namespace VMRHub.Tests
             {
                 Thread.Sleep(100);
             }
-            // The answers are made just after the listener starts.
-            Thread.Sleep(300);
         }
 
         public static string SendUdp(string datagram)

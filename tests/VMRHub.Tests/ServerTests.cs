@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using VMRHub.CustomTools;
@@ -87,6 +89,44 @@ namespace VMRHub.Tests
             finally
             {
                 Console.SetOut(console);
+            }
+        }
+
+        private static string ReadAll(TcpClient client)
+        {
+            client.GetStream().ReadTimeout = 3000;
+            return new StreamReader(client.GetStream()).ReadToEnd();
+        }
+
+        [Fact]
+        public void TcpServerOverTheLimitSaysBusyAndGoesOnAccepting()
+        {
+            DeviceControlServer server = DeviceControlServer.GetInstace;
+            // Mono's thread pool is slow to serve a hundred held connections, so the limit is 0 here.
+            FieldInfo limit = typeof(DeviceControlServer).GetField("<MaxConnections>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
+            limit.SetValue(server, 0);
+            try
+            {
+                using (var busy = new TcpClient("127.0.0.1", server.listeningPort))
+                {
+                    Assert.Equal("Server busy", ReadAll(busy));
+                }
+
+                // A client that resets before the server answers it.
+                lock (server)
+                {
+                    new TcpClient("127.0.0.1", server.listeningPort) { LingerState = new LingerOption(true, 0) }.Close();
+                    Thread.Sleep(200);
+                }
+
+                using (var next = new TcpClient("127.0.0.1", server.listeningPort))
+                {
+                    Assert.Equal("Server busy", ReadAll(next));
+                }
+            }
+            finally
+            {
+                limit.SetValue(server, 100);
             }
         }
 

@@ -99,6 +99,7 @@ namespace VMRHub.CustomTools
             }
             catch
             {
+                listener?.Close();
                 return false;
             }
         }
@@ -119,34 +120,38 @@ namespace VMRHub.CustomTools
                 if (listener == null)
                     return;
 
-                Socket socket = listener.EndAccept(ar);
-
-                // Over the limit the client still gets accepted, is told "Server busy" and is
-                // closed, rather than left waiting in the backlog.
-                if (connections.Count >= MaxConnections)
+                try
                 {
-                    byte[] msg = new UTF8Encoding(true).GetBytes("Server busy");
-                    socket.Send(msg, 0, msg.Length, SocketFlags.None);
-                    socket.Shutdown(SocketShutdown.Both);
-                    socket.Close();
-                }
-                else
-                {
-                    ConnectionState state = new ConnectionState();
-                    state.connection = socket;
-                    state.server = this;
-                    // Each connection gets its own provider copy, so per-connection state in a
-                    // provider is not shared; Clone must be overridden or this throws.
-                    state.provider = (TcpServiceProvider)provider.Clone();
-                    state.buffer = new byte[4];
-                    // Added before the work item is queued so the connection is already counted
-                    // and can be removed by DropConnection.
-                    connections.Add(state);
+                    Socket socket = listener.EndAccept(ar);
 
-                    ThreadPool.QueueUserWorkItem(AcceptConnection, state);
-                }
+                    // Over the limit the client still gets accepted, is told "Server busy" and is
+                    // closed, rather than left waiting in the backlog.
+                    if (connections.Count >= MaxConnections)
+                    {
+                        byte[] msg = new UTF8Encoding(true).GetBytes("Server busy");
+                        socket.Send(msg, 0, msg.Length, SocketFlags.None);
+                        socket.Shutdown(SocketShutdown.Both);
+                        socket.Close();
+                    }
+                    else
+                    {
+                        ConnectionState state = new ConnectionState();
+                        state.connection = socket;
+                        state.server = this;
+                        // Each connection gets its own provider copy, so per-connection state in a
+                        // provider is not shared; Clone must be overridden or this throws.
+                        state.provider = (TcpServiceProvider)provider.Clone();
+                        state.buffer = new byte[4];
+                        // Added before the work item is queued so the connection is already counted
+                        // and can be removed by DropConnection.
+                        connections.Add(state);
 
-                // Re-arms accept after each connection, whether it was accepted or refused;
+                        ThreadPool.QueueUserWorkItem(AcceptConnection, state);
+                    }
+                }
+                catch { }
+
+                // Re-arms accept after each connection, whether it was accepted, refused or failed;
                 // without it only one client would ever be accepted.
                 listener.BeginAccept(ConnectionReady, null);
             }
@@ -244,7 +249,11 @@ namespace VMRHub.CustomTools
                     }
                     catch { }
 
-                    state.connection.Shutdown(SocketShutdown.Both);
+                    try
+                    {
+                        state.connection.Shutdown(SocketShutdown.Both);
+                    }
+                    catch { }
                     state.connection.Close();
                 }
 
@@ -261,8 +270,8 @@ namespace VMRHub.CustomTools
                     if (connectionState.connection.Connected)
                     {
                         connectionState.connection.Shutdown(SocketShutdown.Both);
-                        connectionState.connection.Close();
                     }
+                    connectionState.connection.Close();
                 }
                 catch { }
 

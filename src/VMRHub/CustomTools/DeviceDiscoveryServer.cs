@@ -50,16 +50,16 @@ namespace VMRHub.CustomTools
 
             listeningPort = Utilities.GetInstace.GetAvailablePort(int.Parse(VMRHub.Properties.Settings.Default.serverUDPPort));
 
-            // Start Listening Thread
-            listenerThread = new Thread(new ThreadStart(StartListening));
-            listenerThread.Start();
-
             // Start Device Control server thread
             deviceControlServer = DeviceControlServer.GetInstace;
             deviceControlServer.Start();
 
             responseMessageToAuthenticatedClients = getResponseForAuthenticatedDevice();
             responseMessageToNormalClients  = getNormalResponse();
+
+            // Start Listening Thread
+            listenerThread = new Thread(new ThreadStart(StartListening));
+            listenerThread.Start();
         }
 
         /// <summary>
@@ -95,6 +95,10 @@ namespace VMRHub.CustomTools
                         int errorCode = e.ErrorCode;
                     }
                 }
+            }
+            catch (SocketException)
+            {
+                serverError();
             }
             catch
             {
@@ -220,7 +224,7 @@ namespace VMRHub.CustomTools
 
             foreach (Request _request_ in requests)
             {
-                responseStr = (deviceControlServer.provider as DeviceControlServiceProvider).GetResponse(_request_);
+                responseStr += (deviceControlServer.provider as DeviceControlServiceProvider).GetResponse(_request_);
             }
 
             return responseStr;

@@ -27,7 +27,7 @@ namespace VMRHub.CustomTools
 
         public byte[] Get404Message(string resource)
         {
-            var message = "<html lang=\"en\"><head><title> 404 Error </title></head><body> <h1> 404</br> '" + resource + "'  ain't exist here buddy </h1> </body></html>";
+            var message = "<html lang=\"en\"><head><title> 404 Error </title></head><body> <h1> 404</br> '" + System.Net.WebUtility.HtmlEncode(resource) + "'  ain't exist here buddy </h1> </body></html>";
             return System.Text.Encoding.UTF8.GetBytes(message);
         }
 
@@ -53,12 +53,12 @@ namespace VMRHub.CustomTools
         /// </param>        
         public string GetLocalPath(string siteRootDirectory, string directoryName)
         {
-            StreamReader objStreamReader;
+            StreamReader objStreamReader = null;
             string sLine = "";
             string sVirtualDir = "";
             string sMappingDir = "";
             int iStartPos = 0;
-            directoryName.Trim();
+            directoryName = directoryName.Trim();
             siteRootDirectory = siteRootDirectory.ToLower();
             directoryName = directoryName.ToLower();
             //Open vDirs.Dat - To read virtual directories Line by Line
@@ -67,8 +67,8 @@ namespace VMRHub.CustomTools
                 objStreamReader = new StreamReader(Application.StartupPath + "\\Data\\vDirs.Dat");
                 while ((sLine = objStreamReader.ReadLine()) != null)
                 {
-                    sLine.Trim();
-                    if (sLine.Length > 0)
+                    sLine = sLine.Trim();
+                    if (sLine.Contains(";"))
                     {
                         iStartPos = sLine.IndexOf(";");
                         //Convert to LowerCase
@@ -87,6 +87,10 @@ namespace VMRHub.CustomTools
             }
             catch (Exception ex)
             {
+            }
+            finally
+            {
+                objStreamReader?.Close();
             }
 
             if (sVirtualDir == directoryName)
@@ -125,7 +129,7 @@ namespace VMRHub.CustomTools
         /// </returns>
         public string GetTheDefaultFileName(string localDirectory)
         {
-            StreamReader objStreamReader;
+            StreamReader objStreamReader = null;
             string sLine = "";
             // Open Default.Dat - To read Default Files Line by Line
             try
@@ -137,6 +141,10 @@ namespace VMRHub.CustomTools
             }
             catch (Exception ex)
             {
+            }
+            finally
+            {
+                objStreamReader?.Close();
             }
             if (File.Exists(localDirectory + sLine))
                 return sLine;
@@ -152,14 +160,14 @@ namespace VMRHub.CustomTools
         /// </returns>		
         public string GetMimeType(string requestedFile)
         {
-            StreamReader objStreamReader;
+            StreamReader objStreamReader = null;
             string sLine = "";
             string sMimeType = "";
             string sFileExt = "";
             string sFileExtInConfig = "";
             requestedFile = requestedFile.ToLower();
             int iStartPos = requestedFile.LastIndexOf(".");
-            sFileExt = requestedFile.Substring(iStartPos);
+            sFileExt = iStartPos < 0 ? "" : requestedFile.Substring(iStartPos);
 
             //Open Mimes.Dat - To read Mime types Line by Line
             try
@@ -167,8 +175,8 @@ namespace VMRHub.CustomTools
                 objStreamReader = new StreamReader(Application.StartupPath + "\\Data\\Mimes.Dat");
                 while ((sLine = objStreamReader.ReadLine()) != null)
                 {
-                    sLine.Trim();
-                    if (sLine.Length > 0)
+                    sLine = sLine.Trim();
+                    if (sLine.Contains(";"))
                     {
                         iStartPos = sLine.IndexOf(";");
                         sLine = sLine.ToLower();
@@ -182,6 +190,10 @@ namespace VMRHub.CustomTools
             }
             catch (Exception ex)
             {
+            }
+            finally
+            {
+                objStreamReader?.Close();
             }
 
             if (sFileExtInConfig == sFileExt)
@@ -212,6 +224,7 @@ namespace VMRHub.CustomTools
         {
             if (MIMEHeader.Length == 0)
                 MIMEHeader = "application/octet-stream";
+            response.Headers.Add(headers);
             response.StatusCode = statusCode;
             response.ContentType = MIMEHeader;
             this.Send(data, response);

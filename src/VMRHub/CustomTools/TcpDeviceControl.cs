@@ -58,7 +58,7 @@ namespace VMRHub.CustomTools
 
                 foreach (Request _request_ in requests)
                 {
-                    responseStr = GetResponse(_request_);
+                    responseStr += GetResponse(_request_);
                 }
 
                 byte[] responseBytes = System.Text.Encoding.UTF8.GetBytes(responseStr);

@@ -116,7 +116,7 @@ namespace VMRHub.CustomTools
             HttpRequest request = e.Request;
             HttpResponse response = e.Response;
 
-            Uri url = new Uri(request.Url.ToString().ToLower());
+            Uri url = new Uri(request.Url.GetLeftPart(UriPartial.Path).ToLower() + request.Url.Query);
             WebHeaderCollection headers = request.Headers;
 
             if (request.HttpMethod == "POST")
@@ -194,7 +194,7 @@ namespace VMRHub.CustomTools
                 */
                 if (r_File.Contains(".") == false)
                 {
-                    r_Directory = r_Directory + r_File;
+                    r_Directory = Path.Combine(r_Directory ?? "", r_File);
                     r_File = "";
                 }
 
