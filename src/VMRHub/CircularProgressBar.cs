@@ -79,10 +79,10 @@ namespace VMRHub
             }
 
             // Progress arc
-            float sweepAngle = 360f * Value / Maximum;
+            float sweepAngle = (float)SweepAngle * Value / Maximum;
             using (Pen progressPen = new Pen(ProgressColor, Thickness))
             {
-                g.DrawArc(progressPen, rect, -90, sweepAngle);
+                g.DrawArc(progressPen, rect, StartAngle, sweepAngle);
             }
         }
     }

@@ -55,8 +55,8 @@ namespace VMRHub
                 // The label is set to the action the item will perform next.
                 if (!DeviceDiscoveryServer.GetInstace.IsRunning)
                 {
-                    _menu.Items[0].Text = Properties.Resources.stop_server;
                     VMRConnectApp.GetInstance.StartServer();
+                    _menu.Items[0].Text = Properties.Resources.stop_server;
                 }
                 else
                 {
@@ -64,7 +64,10 @@ namespace VMRHub
                     _menu.Items[0].Text = Properties.Resources.start_server;
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, Properties.Resources.balloon_tip_server_error_title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
         void Settings_Click(object sender, EventArgs e)
         {

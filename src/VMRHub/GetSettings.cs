@@ -115,17 +115,20 @@ namespace VMRHub
                         }
                         else if(item.Key.ToString().Equals("serverAuthenticationPassword"))
                         {
-                            serverAuthPassword = item.Value.ToString().ToLower();
+                            serverAuthPassword = item.Value.ToString();
                         }
                         else 
                         {
-                            var uri = new Uri($"http://localhost:5915/requests/settings?key={Uri.EscapeDataString(item.Key.ToString().ToLower())}&value={Uri.EscapeDataString(item.Value.ToString().ToLower())}");
+                            var uri = new Uri($"http://localhost:5915/requests/settings?key={Uri.EscapeDataString(item.Key.ToString().ToLower())}&value={Uri.EscapeDataString(item.Value.ToString())}");
                             ExecuteRequest(uri);
                         }
                          
                     }
                     var uriForServerAuthentication = new Uri($"http://localhost:5915/requests/settings?key={isServerAuthenticationEnabledSettingsKey.ToLower()}&value={Uri.EscapeDataString(serverAuth)}&password={Uri.EscapeDataString(serverAuthPassword)}");
-                    UpdateServerAuthentication(uriForServerAuthentication);
+                    if (dictResult.ContainsKey(isServerAuthenticationEnabledSettingsKey))
+                    {
+                        UpdateServerAuthentication(uriForServerAuthentication);
+                    }
                 }
             }
             catch (Exception ex)
@@ -151,7 +154,7 @@ namespace VMRHub
                 //Exception on "VLCPassword" an "serverAuthenticationPassword"
                 if (property.Name.ToString() == "VLCPassword" || property.Name.ToString() == "serverAuthenticationPassword")
                 {
-                    nSettings = nSettings + "\"" + property.Name.ToString() + "\":\"" + Properties.Settings.Default[property.Name.ToString()].ToString().ToLower() + "\",";
+                    nSettings = nSettings + "\"" + property.Name.ToString() + "\":\"" + Properties.Settings.Default[property.Name.ToString()].ToString() + "\",";
                 }
                 else
                 {

@@ -431,8 +431,9 @@ namespace VMRHub
                     (bool localhost, bool wifi) CheckStatus(string name)
                     {
                         bool localhost = results.FirstOrDefault(r => r.Name == $"{name} (localhost)")?.Success == true;
-                        ipFound = results.FirstOrDefault(r => r.Name == $"{name} (IP)")?.Success == true;
-                        return (localhost, ipFound);
+                        bool wifi = results.FirstOrDefault(r => r.Name == $"{name} (IP)")?.Success == true;
+                        ipFound = ipFound || wifi;
+                        return (localhost, wifi);
                     }
 
                     var udpStatus = CheckStatus("UDP Server");
@@ -480,7 +481,7 @@ namespace VMRHub
                             messageBuilder.Append($"- The UDP server is not using the expected port {expectedUdpPort}\n");
                             messageBuilder.Append("- Firewall or antivirus may be blocking external access\n\n");
                             messageBuilder.Append($"Please update the UDP port to {expectedUdpPort} in the mobile app, and check firewall settings.\n\n");
-                            messageBuilder.Append($"- UDP Server: Port {expectedUdpPort}\n");
+                            messageBuilder.Append($"- UDP Server: Port {VMRHub.CustomTools.DeviceDiscoveryServer.GetInstace.listeningPort} (expected: {expectedUdpPort})\n");
                             messageBuilder.Append($"- TCP Server: Port {expectedTcpPort}\n\n");
                             status = "Firewall Block & Port Mismatch";
                         }

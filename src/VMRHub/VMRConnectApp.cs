@@ -149,9 +149,9 @@ namespace VMRHub
                 {
                     FirewallHelper.Instance.GrantAuthorization(applicationPath, Application.ProductName);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    MessageBox.Show("VMR Connect could not be added to the firewall exception list: " + ex.Message, "Firewall Permission", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
             }
         }

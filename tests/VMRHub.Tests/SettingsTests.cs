@@ -1,11 +1,11 @@
 using System;
 using System.Configuration;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
-using VMRHub.PCControls;
 using Xunit;
 
 namespace VMRHub.Tests
@@ -27,13 +27,20 @@ namespace VMRHub.Tests
         [Fact]
         public void ChangeSettingsAppliesThePreferences()
         {
-            string answer = new GetSettings().ChangeSettings("{\"preferences\":{\"autoStartWithSystem\":\"false\",\"isAuthenticationEnabled\":\"true\",\"serverAuthenticationPassword\":\"Secret1\"}}");
+            var settings = new GetSettings();
+            string answer = settings.ChangeSettings("{\"preferences\":{\"autoStartWithSystem\":\"false\",\"isAuthenticationEnabled\":\"true\",\"serverAuthenticationPassword\":\"Secret1\"}}");
             try
             {
                 Assert.False(Properties.Settings.Default.autoStartWithSystem);
                 Assert.True(Properties.Settings.Default.isAuthenticationEnabled);
-                Assert.Equal("secret1", Properties.Settings.Default.serverAuthenticationPassword);
+                Assert.Equal("Secret1", Properties.Settings.Default.serverAuthenticationPassword);
                 Assert.True((bool)JObject.Parse(answer)["preferences"]["isAuthenticationEnabled"]);
+                Assert.Equal("Secret1", (string)JObject.Parse(answer)["preferences"]["serverAuthenticationPassword"]);
+
+                // Preferences without the authentication flag leave authentication as it is.
+                settings.ChangeSettings("{\"preferences\":{\"autoStartWithSystem\":\"false\"}}");
+                Assert.True(Properties.Settings.Default.isAuthenticationEnabled);
+                Assert.Equal("Secret1", Properties.Settings.Default.serverAuthenticationPassword);
             }
             finally
             {
@@ -64,14 +71,12 @@ namespace VMRHub.Tests
                 settings.ExecuteRequest(new Uri("http://localhost:5398/requests/settings?key=vlcport&value=abc"));
                 Assert.Equal("9090", Properties.Settings.Default.VLCPort);
 
-                new VLC().SetupVLCWebInterface("pw12", "");
-                Assert.Contains("http-password=pw12", File.ReadAllLines(vlcrc));
+                settings.ChangeSettings("{\"preferences\":{\"VLCPassword\":\"Pw12\"}}");
+                Assert.Contains("http-password=Pw12", File.ReadAllLines(vlcrc));
                 Assert.Contains("extraintf=http", File.ReadAllLines(vlcrc));
 
-                VMRConnectApp.GetInstance.StopServer();
-                VMRConnectApp.GetInstance.StartServer();
                 ServerFixture.WaitUntilRunning();
-                Assert.Equal("pw12", (string)JObject.Parse(ServerFixture.SendUdp(CustomTools.DeviceDiscoveryServer.app_authentication_key))["vlc_password"]);
+                Assert.Equal("Pw12", (string)JObject.Parse(ServerFixture.SendUdp(CustomTools.DeviceDiscoveryServer.app_authentication_key))["vlc_password"]);
             }
             finally
             {
@@ -83,6 +88,18 @@ namespace VMRHub.Tests
                 VMRConnectApp.GetInstance.StartServer();
                 ServerFixture.WaitUntilRunning();
             }
+        }
+
+        [Fact]
+        public void SpinnerArcStartsAtStartAngleAndSpansItsShareOfTheSweep()
+        {
+            using var bar = new CircularProgressBar { Size = new Size(100, 100), Thickness = 10, StartAngle = 90, SweepAngle = 180, Value = 50, ProgressColor = Color.Black, BackgroundCircleColor = Color.White };
+            using var bitmap = new Bitmap(100, 100);
+            bar.DrawToBitmap(bitmap, new Rectangle(0, 0, 100, 100));
+
+            // A circle of radius 45 about (50, 50); 0 degrees is 3 o'clock, 90 is 6 o'clock.
+            Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(18, 82).ToArgb());
+            Assert.NotEqual(Color.Black.ToArgb(), bitmap.GetPixel(82, 82).ToArgb());
         }
 
         [Fact]
