@@ -104,6 +104,7 @@ namespace VMRHub.Tests
             DeviceControlServer server = DeviceControlServer.GetInstace;
             // Mono's thread pool is slow to serve a hundred held connections, so the limit is 0 here.
             FieldInfo limit = typeof(DeviceControlServer).GetField("<MaxConnections>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
+            int maxConnections = server.MaxConnections;
             limit.SetValue(server, 0);
             try
             {
@@ -126,7 +127,7 @@ namespace VMRHub.Tests
             }
             finally
             {
-                limit.SetValue(server, 100);
+                limit.SetValue(server, maxConnections);
             }
         }
 
