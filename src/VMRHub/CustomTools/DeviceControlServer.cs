@@ -43,7 +43,7 @@ namespace VMRHub.CustomTools
         /// </summary>
         private readonly AsyncCallback ConnectionReady;
         private readonly WaitCallback AcceptConnection;
-        private readonly System.AsyncCallback ReceivedDataReady;
+        private readonly AsyncCallback ReceivedDataReady;
 
         /// <summary>
         /// The singleton instance of the current class
@@ -71,7 +71,7 @@ namespace VMRHub.CustomTools
             // Reuses the discovery server's port only when it equals the configured TCP port;
             // otherwise scans upward from the configured port for one with no active listener.
             listeningPort = (DeviceDiscoveryServer.GetInstace.listeningPort == int.Parse(Properties.Settings.Default.serverTCPPort)) ? DeviceDiscoveryServer.GetInstace.listeningPort : Utilities.GetInstace.GetAvailablePort(int.Parse(Properties.Settings.Default.serverTCPPort));
-            provider = new DeviceControlServiceProvider(); ;
+            provider = new DeviceControlServiceProvider();
             connections = new ArrayList();
             ConnectionReady = new AsyncCallback(ConnectionReady_Handler);
             AcceptConnection = new WaitCallback(AcceptConnection_Handler);
@@ -357,13 +357,13 @@ namespace VMRHub.CustomTools
                             // "a\nb\n" and "c" stays buffered for the next read.
                             if (data.IndexOf("\n") > -1)
                             {
-                                string recievedString = data.Substring(0, data.LastIndexOf("\n") + 1);
+                                string receivedString = data.Substring(0, data.LastIndexOf("\n") + 1);
 
-                                provider.OnReceivedData(this, recievedString);
+                                provider.OnReceivedData(this, receivedString);
 
                                 try
                                 {
-                                    data = data.Substring(recievedString.Length);
+                                    data = data.Substring(receivedString.Length);
                                 }
                                 catch (Exception) { }
                             }
@@ -425,7 +425,7 @@ namespace VMRHub.CustomTools
     {
         public abstract void OnAcceptConnection(ConnectionState state);
         public abstract void OnDataAvailable(ConnectionState state);
-        public abstract void OnReceivedData(ConnectionState state, string recievedString);
+        public abstract void OnReceivedData(ConnectionState state, string receivedString);
         public abstract void OnDropConnection(ConnectionState state);
 
         /// <summary>

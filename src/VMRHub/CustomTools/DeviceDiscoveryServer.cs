@@ -90,9 +90,8 @@ namespace VMRHub.CustomTools
                             listenerClient.Send(sendData, sendData.Length, anyIP);
                         }
                     }
-                    catch (SocketException e)
+                    catch (SocketException)
                     {
-                        int errorCode = e.ErrorCode;
                     }
                 }
             }
@@ -204,16 +203,14 @@ namespace VMRHub.CustomTools
 
         private String getDeviceControlResponse(String request)
         {
-            String _request = request;
             Request[] requests;
             try
             {
-                _request = _request.Replace("\n", ",");
-                _request = _request.Substring(_request.IndexOf("{"));
-                _request = "[" + _request.Remove(_request.LastIndexOf("},")) + "}]";
+                request = request.Replace("\n", ",");
+                request = request.Substring(request.IndexOf("{"));
+                request = "[" + request.Remove(request.LastIndexOf("},")) + "}]";
                 JavaScriptSerializer jSerializer = new JavaScriptSerializer();
-                requests = jSerializer.Deserialize<Request[]>(_request);
-                _request = null;
+                requests = jSerializer.Deserialize<Request[]>(request);
             }
             catch (Exception)
             {
@@ -222,9 +219,9 @@ namespace VMRHub.CustomTools
 
             String responseStr = "";
 
-            foreach (Request _request_ in requests)
+            foreach (Request controlRequest in requests)
             {
-                responseStr += (deviceControlServer.provider as DeviceControlServiceProvider).GetResponse(_request_);
+                responseStr += (deviceControlServer.provider as DeviceControlServiceProvider).GetResponse(controlRequest);
             }
 
             return responseStr;

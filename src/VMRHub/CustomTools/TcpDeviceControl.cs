@@ -34,20 +34,19 @@ namespace VMRHub.CustomTools
         }
 
 
-        public override void OnReceivedData(ConnectionState state, string _receivedStr)
+        public override void OnReceivedData(ConnectionState state, string receivedString)
         {
-            if (_receivedStr != null)
+            if (receivedString != null)
             {
                 Request[] requests = null;
 
                 try
                 {
-                    _receivedStr = _receivedStr.Replace("\n", ",");
-                    _receivedStr = _receivedStr.Substring(_receivedStr.IndexOf("{"));
-                    _receivedStr = "[" + _receivedStr.Remove(_receivedStr.LastIndexOf("},")) + "}]";
+                    receivedString = receivedString.Replace("\n", ",");
+                    receivedString = receivedString.Substring(receivedString.IndexOf("{"));
+                    receivedString = "[" + receivedString.Remove(receivedString.LastIndexOf("},")) + "}]";
                     JavaScriptSerializer jSerializer = new JavaScriptSerializer();
-                    requests = jSerializer.Deserialize<Request[]>(_receivedStr);
-                    _receivedStr = null;
+                    requests = jSerializer.Deserialize<Request[]>(receivedString);
                 }
                 catch (Exception)
                 {
@@ -56,9 +55,9 @@ namespace VMRHub.CustomTools
 
                 String responseStr = "";
 
-                foreach (Request _request_ in requests)
+                foreach (Request request in requests)
                 {
-                    responseStr += GetResponse(_request_);
+                    responseStr += GetResponse(request);
                 }
 
                 byte[] responseBytes = System.Text.Encoding.UTF8.GetBytes(responseStr);
@@ -82,18 +81,17 @@ namespace VMRHub.CustomTools
             if (request.appAuthenticationKey.Equals(DeviceDiscoveryServer.app_authentication_key))
             {
                 if (Properties.Settings.Default.isAuthenticationEnabled 
-                    && !request.password.Equals(Properties.Settings.Default.serverAuthenticationPassword.ToString()))
+                    && !request.password.Equals(Properties.Settings.Default.serverAuthenticationPassword))
                 {
                     return "UnAuthorized";
                 }
 
                 // handle request and sent actual response
                 String localPath = "http://localhost:5398" + request.request;
-                Uri uri = new Uri("http://localhost:5398" + "/loremipsum/lorem");
+                Uri uri = null;
 
                 try
                 {
-                    uri = null;
                     uri = new Uri(localPath);
                 }
                 catch (Exception)
@@ -107,8 +105,7 @@ namespace VMRHub.CustomTools
                     if (newTime > previousRequestTime)
                     {
                         previousRequestTime = newTime;
-                        string returnResponse = systemControlsHelper.Execute(uri);
-                        return returnResponse;
+                        return systemControlsHelper.Execute(uri);
                     }
                     else
                     {

@@ -45,8 +45,6 @@ namespace VMRHub.CustomTools
                 bool isAvailable = true;
                 IPGlobalProperties properties = IPGlobalProperties.GetIPGlobalProperties();
 
-                IEnumerable<TcpConnectionInformation> connections = properties.GetActiveTcpConnections();
-
                 // check active tcp listeners (waiting for the connection)
                 IEnumerable<IPEndPoint> tcpListeners = properties.GetActiveTcpListeners();
                 foreach (IPEndPoint endpoint in tcpListeners)
