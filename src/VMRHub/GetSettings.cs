@@ -25,17 +25,17 @@ namespace VMRHub
                 
                 foreach (SettingsProperty property in Properties.Settings.Default.Properties)
                 {
-                    if (key != null && key.Equals(property.Name.ToString().ToLower()))
+                    if (key != null && key.Equals(property.Name.ToLower()))
                     {
                        
                         if (Properties.Settings.Default[property.Name].GetType() == typeof(bool))
                         {
-                            if ((property.Name).Equals(isServerAuthenticationEnabledSettingsKey))
+                            if (property.Name.Equals(isServerAuthenticationEnabledSettingsKey))
                             {
                                 UpdateServerAuthentication( url);
                                 break;
                             }
-                            Properties.Settings.Default[property.Name] = value.ToString().ToLower().Equals("true") ? true : false;
+                            Properties.Settings.Default[property.Name] = value.ToLower().Equals("true");
                             Properties.Settings.Default.Save();
                             break;
                         }
@@ -47,8 +47,8 @@ namespace VMRHub
                                     new VLC().SetupVLCWebInterface(value, "");
                                     break;
                                 case "VLCPort":
-                                    int.Parse(value.ToString());
-                                    new VLC().SetupVLCWebInterface("", value.ToString());
+                                    int.Parse(value);
+                                    new VLC().SetupVLCWebInterface("", value);
                                     break;
                                 default:
                                     Properties.Settings.Default[property.Name] = value.ToString();
@@ -75,10 +75,10 @@ namespace VMRHub
 
                 if (key.Equals(isServerAuthenticationEnabledSettingsKey.ToLower()))
                 {
-                    if(value.ToString().ToLower().Equals("true") && !string.IsNullOrEmpty(password)) 
+                    if(value.ToLower().Equals("true") && !string.IsNullOrEmpty(password)) 
                     {
                         Properties.Settings.Default.isAuthenticationEnabled = true;
-                        Properties.Settings.Default.serverAuthenticationPassword = password.ToString();
+                        Properties.Settings.Default.serverAuthenticationPassword = password;
                         Properties.Settings.Default.Save();
                     }
                     else
@@ -109,17 +109,17 @@ namespace VMRHub
                     foreach (var item in dictResult)
                     {
                        
-                        if (item.Key.ToString().Equals(isServerAuthenticationEnabledSettingsKey))
+                        if (item.Key.Equals(isServerAuthenticationEnabledSettingsKey))
                         {
-                            serverAuth   = item.Value.ToString().ToLower();
+                            serverAuth   = item.Value.ToLower();
                         }
-                        else if(item.Key.ToString().Equals("serverAuthenticationPassword"))
+                        else if(item.Key.Equals("serverAuthenticationPassword"))
                         {
                             serverAuthPassword = item.Value.ToString();
                         }
                         else 
                         {
-                            var uri = new Uri($"http://localhost:5915/requests/settings?key={Uri.EscapeDataString(item.Key.ToString().ToLower())}&value={Uri.EscapeDataString(item.Value.ToString())}");
+                            var uri = new Uri($"http://localhost:5915/requests/settings?key={Uri.EscapeDataString(item.Key.ToLower())}&value={Uri.EscapeDataString(item.Value)}");
                             ExecuteRequest(uri);
                         }
                          
@@ -131,7 +131,7 @@ namespace VMRHub
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
 
@@ -152,14 +152,14 @@ namespace VMRHub
             foreach (SettingsProperty property in Properties.Settings.Default.Properties)
             {
                 //Exception on "VLCPassword" an "serverAuthenticationPassword"
-                if (property.Name.ToString() == "VLCPassword" || property.Name.ToString() == "serverAuthenticationPassword")
+                if (property.Name == "VLCPassword" || property.Name == "serverAuthenticationPassword")
                 {
-                    nSettings = nSettings + "\"" + property.Name.ToString() + "\":\"" + Properties.Settings.Default[property.Name.ToString()].ToString() + "\",";
+                    nSettings = nSettings + "\"" + property.Name + "\":\"" + Properties.Settings.Default[property.Name].ToString() + "\",";
                 }
                 else
                 {
                     //Other properties are written unquoted
-                    nSettings = nSettings + "\"" + property.Name.ToString() + "\":" + Properties.Settings.Default[property.Name.ToString()].ToString().ToLower() + ",";
+                    nSettings = nSettings + "\"" + property.Name + "\":" + Properties.Settings.Default[property.Name].ToString().ToLower() + ",";
                 }
             }
             nSettings = nSettings.Remove(nSettings.LastIndexOf(",")) + "}";
@@ -181,9 +181,9 @@ namespace VMRHub
             {
                 {"localIPAddress", Utilities.GetInstace.GetLocalIP()},
                 {"vmrConnectVersion", Application.ProductVersion}
-            }.Select(d => $"\"{d.Key}\": \"{string.Join(",", d.Value)}\"");
+            }.Select(d => $"\"{d.Key}\": \"{d.Value}\"");
 
-            IEnumerable<string> settinglists = boolSettings.Select(d => $"\"{d.Key}\": \"{string.Join(",", d.Value.ToString().ToLower())}\"");
+            IEnumerable<string> settinglists = boolSettings.Select(d => $"\"{d.Key}\": \"{d.Value.ToString().ToLower()}\"");
 
              
 
