@@ -282,7 +282,7 @@ namespace VMRHub
                 Height = 30,
                 Font = mainFont
             };
-            troubleshootBtn.Click += (s, e) => TroubleshootButton_Click(s, e);
+            troubleshootBtn.Click += TroubleshootButton_Click;
             rightContainer.Controls.Add(CenterButtonHorizontally(troubleshootBtn, rightContainer));
 
             contentLayout.Controls.Add(rightContainer,1,0);

@@ -88,7 +88,7 @@ namespace VMRHub.Troubleshooter
             using var udpClient = new UdpClient();
             try
             {
-                var requestBytes = Encoding.UTF8.GetBytes("[{\"app_authentication_key\":\"APP_AUTHENTICATION_KEY_PLACEHOLDER\"}]");
+                var requestBytes = Encoding.UTF8.GetBytes("[{\"app_authentication_key\":\"" + DeviceDiscoveryServer.app_authentication_key + "\"}]");
                 var endpoint = new IPEndPoint(IPAddress.Parse(host), DeviceDiscoveryServer.GetInstace.listeningPort);
                 await udpClient.SendAsync(requestBytes, requestBytes.Length, endpoint);
 
@@ -117,7 +117,7 @@ namespace VMRHub.Troubleshooter
                 await client.ConnectAsync(host, port);
 
                 using var stream = client.GetStream();
-                var authPayload = Encoding.UTF8.GetBytes("{\"app_authentication_key\":\"APP_AUTHENTICATION_KEY_PLACEHOLDER\"}\n");
+                var authPayload = Encoding.UTF8.GetBytes("{\"app_authentication_key\":\"" + DeviceDiscoveryServer.app_authentication_key + "\"}\n");
                 await stream.WriteAsync(authPayload, 0, authPayload.Length);
                 await stream.FlushAsync();
 
