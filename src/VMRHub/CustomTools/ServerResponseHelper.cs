@@ -34,7 +34,7 @@ namespace VMRHub.CustomTools
         public byte[] GetUnknownErrorMessage()
         {
             var message = "<html lang=\"en\"><head><title> Unknown Error </title></head><body> <h1> 520 </br> Oops! Something went wrong.</h1> </body></html>";
-            return System.Text.Encoding.UTF8.GetBytes(message); ;
+            return System.Text.Encoding.UTF8.GetBytes(message);
         }
 
 
@@ -85,7 +85,7 @@ namespace VMRHub.CustomTools
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             finally
@@ -139,7 +139,7 @@ namespace VMRHub.CustomTools
                     if (File.Exists(localDirectory + sLine))
                         break;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             finally
@@ -188,7 +188,7 @@ namespace VMRHub.CustomTools
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             finally

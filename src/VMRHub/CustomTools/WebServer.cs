@@ -81,7 +81,7 @@ namespace VMRHub.CustomTools
                 server.Start();
                 serverStarted();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 serverError();
             }
@@ -117,7 +117,6 @@ namespace VMRHub.CustomTools
             HttpResponse response = e.Response;
 
             Uri url = new Uri(request.Url.GetLeftPart(UriPartial.Path).ToLower() + request.Url.Query);
-            WebHeaderCollection headers = request.Headers;
 
             if (request.HttpMethod == "POST")
             {
@@ -133,7 +132,7 @@ namespace VMRHub.CustomTools
                         GetSettings settings = new GetSettings();
                         serverResponse.SendData(settings.ChangeSettings(text), response, this.dynamicPages[0].Params.MiMEHeader, this.dynamicPages[0].Params.statusCode);
                     }
-                    catch (Exception exp)
+                    catch (Exception)
                     {
                         serverResponse.SendData(serverResponse.GetUnknownErrorMessage(), response, "text/html", (int)StatusCode.UNKNOWNERROR);
                     }
@@ -144,7 +143,6 @@ namespace VMRHub.CustomTools
                 isFound = false;
                 r_Directory = Path.GetDirectoryName(url.AbsolutePath);
                 r_File = Path.GetFileName(url.AbsolutePath);
-                var arguments = url.Query;
 
                 // This checks the dynamic site paths and invoke their type of nature
                 for (int i = 0; i < this.dynamicPages.Count; i++)
@@ -152,13 +150,12 @@ namespace VMRHub.CustomTools
                     // We have to end each path with a '/' unless they are equal
                     var uri = "http://localhost:5398" + this.dynamicPages[i].Path;
 
-                    Uri newUri = newUri = new Uri("http://localhost:5398/loremipsum/lorem");
+                    Uri newUri = null;
                     try
                     {
-                        newUri = null;
                         newUri = new Uri(uri);
                     }
-                    catch(Exception ex)
+                    catch(Exception)
                     {
                         // Not a uri
                     }
@@ -173,7 +170,7 @@ namespace VMRHub.CustomTools
                         {
                             serverResponse.SendData(this.dynamicPages[i].GetResponseMessage(url), response, this.dynamicPages[i].Params.MiMEHeader, this.dynamicPages[i].Params.statusCode);
                         }
-                        catch (Exception exp)
+                        catch (Exception)
                         {
                             serverResponse.SendData(serverResponse.GetUnknownErrorMessage(), response, "text/html", (int)StatusCode.UNKNOWNERROR);
                         }
@@ -239,7 +236,7 @@ namespace VMRHub.CustomTools
                 }
                 else isFound = true;
 
-                if (@isFound == false)
+                if (isFound == false)
                 {
                     //If File Not Found Send 404 Error Page
                     serverResponse.SendData(serverResponse.Get404Message(url.AbsolutePath), response, "text/html", (int)StatusCode.NOTFOUND);
