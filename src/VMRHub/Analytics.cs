@@ -147,13 +147,12 @@ namespace VMRHub
         /// </summary>
         private static void TrackDailyServerStatusIfNeeded()
         {
-            string key = "LastServerStatusDate";
             string todayDate = DateTime.Now.ToString("yyyy-MM-dd");
 
-            string lastSentDate = VMRHub.Properties.InternalSettings.Default[key]?.ToString();
+            string lastSentDate = VMRHub.Properties.InternalSettings.Default.LastServerStatusDate;
             if (lastSentDate == todayDate) return;   // Already sent today
 
-            VMRHub.Properties.InternalSettings.Default[key] = todayDate;
+            VMRHub.Properties.InternalSettings.Default.LastServerStatusDate = todayDate;
             VMRHub.Properties.InternalSettings.Default.Save();
 
             CheckServerStatus();

@@ -51,7 +51,7 @@ namespace VMRHub
             Mutex mutex = new Mutex(true, Program.mutexKeyToCheckBeforeRun, out result);
             if (!result)
             {
-                MessageBox.Show($"VMR Connect is already running");
+                MessageBox.Show("VMR Connect is already running");
                 return;
             }
 
