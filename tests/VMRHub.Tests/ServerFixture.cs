@@ -17,7 +17,7 @@ namespace VMRHub.Tests
 {
     /// <summary>
     /// Starts the servers as the program does, after granting the firewall rule as a user answering
-    /// Yes would, and at the end stops them, lets the balloon tips dispose and restores every setting.
+    /// Yes would, and at the end stops them and restores every setting.
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
@@ -69,7 +69,6 @@ namespace VMRHub.Tests
             Properties.InternalSettings.Default.Save();
 
             VMRConnectApp.GetInstance.StopServer();
-            Thread.Sleep(4500);
         }
     }
 

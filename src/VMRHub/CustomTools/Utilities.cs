@@ -16,6 +16,9 @@ namespace VMRHub.CustomTools
     {
         private static Utilities instance;
 
+        // Taken on the UI thread: Utilities is first made there, when StartServer looks for a free port.
+        private readonly SynchronizationContext uiContext = SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
+
         private Utilities()
         {
 
@@ -100,9 +103,9 @@ namespace VMRHub.CustomTools
         /// <param name="message"></param>
         public void ShowBallonTip(Icon icon, string title, string message)
         {
-            // Under Mono only the thread that made a tray icon can hide it, so the balloon lives on a
-            // thread of its own.
-            new Thread(() =>
+            // Windows Forms used from a second thread crash or hang the program under Mono, so the
+            // balloon is shown, hidden and disposed on the UI thread.
+            uiContext.Post(_ =>
             {
                 var balloon = new System.Windows.Forms.NotifyIcon(); //creates a new icon that is used to display the balloon popup.
                 balloon.Icon = icon;
@@ -110,16 +113,18 @@ namespace VMRHub.CustomTools
                 balloon.ShowBalloonTip(5000, title, message, ToolTipIcon.None);
 
                 // Hidden and disposed after 4 seconds, so the 5-second timeout passed to the balloon
-                // is cut short. Until then this thread handles the balloon's messages, so it is drawn.
-                var shown = System.Diagnostics.Stopwatch.StartNew();
-                while (shown.ElapsedMilliseconds < 4000)
+                // is cut short, or when the program exits, since under Mono a tray icon still alive
+                // at the end crashes the program.
+                EventHandler hide = null;
+                hide = (sender, e) =>
                 {
-                    Application.DoEvents();
-                    Thread.Sleep(50);
-                }
-                balloon.Visible = false;
-                balloon.Dispose();
-            }).Start();
+                    Application.ApplicationExit -= hide;
+                    balloon.Visible = false;
+                    balloon.Dispose();
+                };
+                Application.ApplicationExit += hide;
+                Task.Delay(4000).ContinueWith(t => uiContext.Post(__ => hide(null, EventArgs.Empty), null));
+            }, null);
         }
 
         public string GetMacAddress()
