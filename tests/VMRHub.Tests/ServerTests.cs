@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
@@ -128,6 +129,23 @@ namespace VMRHub.Tests
             finally
             {
                 limit.SetValue(server, maxConnections);
+            }
+        }
+
+        [Fact]
+        public void AvailablePortIgnoresAConnectionThatOutlivedItsListener()
+        {
+            var listener = new TcpListener(IPAddress.Any, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            using (var phone = new TcpClient("127.0.0.1", port))
+            {
+                // The server closes the connection and stops listening, as Stop does; the phone still
+                // holds its end.
+                listener.AcceptSocket().Close();
+                listener.Stop();
+
+                Assert.Equal(port, Utilities.GetInstace.GetAvailablePort(port));
             }
         }
 

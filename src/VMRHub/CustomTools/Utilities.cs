@@ -48,8 +48,9 @@ namespace VMRHub.CustomTools
                 bool isAvailable = true;
                 IPGlobalProperties properties = IPGlobalProperties.GetIPGlobalProperties();
 
-                // check active tcp listeners (waiting for the connection)
-                IEnumerable<IPEndPoint> tcpListeners = properties.GetActiveTcpListeners();
+                // check active tcp listeners (waiting for the connection); Mono lists every TCP socket
+                // there, and gives each socket's state, Listen included, among the connections.
+                IEnumerable<IPEndPoint> tcpListeners = Type.GetType("Mono.Runtime") == null ? properties.GetActiveTcpListeners() : properties.GetActiveTcpConnections().Where(c => c.State == TcpState.Listen).Select(c => c.LocalEndPoint);
                 foreach (IPEndPoint endpoint in tcpListeners)
                 {
                     if (endpoint.Port == p)
