@@ -110,9 +110,13 @@ namespace VMRHub.CustomTools
             listenerClient?.Close();
             if (listenerThread != null)
             {
-                // Abort listening thread
-                listenerThread.Abort();
-                listenerThread.Join(2000);
+                // Closing the client ends the listening thread; it is aborted only if it is still
+                // running after 2 seconds, since under Mono aborting a thread that is ending can
+                // crash the program.
+                if (!listenerThread.Join(2000))
+                {
+                    listenerThread.Abort();
+                }
             }
 
             // Set to null so that we can recreate whole thing again
